@@ -1,0 +1,12 @@
+namespace BRIROVAN.DotNetJ.Message {
+
+	public class ArrayRefParameter:MessagePart {
+	
+		public ArrayRefParameter (ObjectRefid r, ArrayType t, ArrayRank k) {
+		
+			AddPart(r);
+			AddPart(t);
+			AddPart(k);
+		}
+	}
+}

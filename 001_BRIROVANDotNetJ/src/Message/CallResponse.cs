@@ -1,0 +1,48 @@
+namespace BRIROVAN.DotNetJ.Message {
+
+	public class CallResponse:MessagePart {
+	
+		internal CallResponse () {
+		
+		}
+		
+		public override void Read (System.IO.Stream s) {
+		
+			Byte b = new Byte();
+			AddPart(b);
+			b.Read(s);
+			
+			if (b.ByteValue == 0)
+				AddPart(new Exception());
+			else if (b.ByteValue == 1)
+				AddPart(new Result());
+			else throw new MalformedMessageException();
+			
+			this[1].Read(s);
+		}
+		
+		public bool IsResult {
+			get {
+				return ((Byte)this[0]).ByteValue == 1;
+			}
+		}
+		
+		public bool IsException {
+			get {
+				return ((Byte)this[0]).ByteValue == 0;
+			}
+		}
+		
+		public Result Result {
+			get {
+				return (Result)this[1];
+			}
+		}
+		
+		public BRIROVAN.DotNetJ.Message.Exception Exception {
+			get {
+				return (BRIROVAN.DotNetJ.Message.Exception)this[1];
+			}
+		}
+	}
+}

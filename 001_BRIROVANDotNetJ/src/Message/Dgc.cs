@@ -1,0 +1,18 @@
+namespace BRIROVAN.DotNetJ.Message {
+
+	public class Dgc:MessagePart {
+	
+		public Dgc (ObjectRefid r, Lease l) {
+		
+			AddPart(new Byte((byte)1));
+			AddPart(r);
+			AddPart(l);
+		}
+		
+		public Dgc (ObjectRefid r) {
+		
+			AddPart(new Byte((byte)2));
+			AddPart(r);
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace BRIROVAN.DotNetJ.Message {
+
+	public class MalformedMessageException:ApplicationException {
+	
+		public MalformedMessageException () {
+		
+		}
+	}
+}

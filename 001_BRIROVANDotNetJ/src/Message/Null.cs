@@ -1,0 +1,9 @@
+namespace BRIROVAN.DotNetJ.Message {
+
+	public class Null:Byte {
+	
+		public Null () : base((byte)6) {
+		
+		}
+	}
+}

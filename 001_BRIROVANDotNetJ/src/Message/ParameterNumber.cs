@@ -1,0 +1,13 @@
+namespace BRIROVAN.DotNetJ.Message {
+
+	public class ParameterNumber:Byte {
+	
+		public ParameterNumber (byte n):base (n) {
+		
+		}
+		
+		public byte Value {
+			get { return ByteValue; }
+		}
+	}
+}

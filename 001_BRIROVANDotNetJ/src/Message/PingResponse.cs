@@ -1,0 +1,9 @@
+namespace BRIROVAN.DotNetJ.Message {
+
+	public class PingResponse:MessagePart {
+	
+		public PingResponse () {
+		
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace BRIROVAN.DotNetJ
+{
+	public enum __Internal{__0}
+}
