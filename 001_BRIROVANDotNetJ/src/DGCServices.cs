@@ -6,6 +6,7 @@ using System.Collections;
 using System.Threading;
 using BRIROVAN.DotNetJ.Message;
 using System.Runtime.Remoting.Lifetime;
+using Exception = System.Exception;
 
 namespace BRIROVAN.DotNetJ
 {

@@ -5,6 +5,7 @@ using System.Runtime.Remoting.Messaging;
 using System.IO;
 using BRIROVAN.DotNetJ;
 using BRIROVAN.DotNetJ.Message;
+using Type = System.Type;
 
 namespace BRIROVAN.DotNetJ {
 	
@@ -373,7 +374,7 @@ namespace BRIROVAN.DotNetJ {
 						}
 					}
 					else if (a.GetType()==typeof(Boolean[])) {
-						new ArrayValParameter(new ArrayType(ArrayTypes.BOOLEAN), apvs);
+						new ArrayValParameter(new ArrayType(ArrayTypes.BOOL), apvs);
 						foreach (Boolean b in a)
 							apvs.AddValue(new ArrayParameterValue(new Bool(b)));
 					}
@@ -435,7 +436,7 @@ namespace BRIROVAN.DotNetJ {
 
 					// For construction calls the object reference is passed by value rather than
 					// as a reference parameter.
-					if (msg is System.Runtime.Remoting.Activation.ConstructionCall)
+					if (msg is System.Runtime.Remoting.Messaging.ConstructionCall)
 					  p=new Parameter(new ObjectRefidAsValParameter(new ObjectRefid(objRef.URI), new ClassName(name)));
 					else
 					  p=new Parameter(new ObjectRefidParameter(new ObjectRefid(objRef.URI), new ClassName(name)));

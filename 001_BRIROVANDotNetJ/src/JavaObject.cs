@@ -7,6 +7,7 @@ using System.Collections;
 using BRIROVAN.DotNetJ.Message;
 
 using MessageCall = BRIROVAN.DotNetJ.Message.Call;
+using Type = System.Type;
 using MessageResponse = BRIROVAN.DotNetJ.Message.MessageResponse;
 
 namespace BRIROVAN.DotNetJ

@@ -66,6 +66,43 @@ internal System.Collections.ArrayList mParameters = new System.Collections.Array
 		private MethodInfo() { }
 
 		/// <summary>
+		/// Reads one member entry of a class description:
+		/// "[static ][abstract ]returnType name(t1,t2,...)", or "#ctor(t1,...)" for a constructor.
+		/// </summary>
+		internal MethodInfo(string line, ClassNode owner)
+		{
+			if (line.StartsWith("static ")) {
+				mIsStatic = true;
+				line = line.Substring(7);
+			}
+			if (line.StartsWith("abstract ")) {
+				mIsAbstract = true;
+				line = line.Substring(9);
+			}
+			int open = line.IndexOf('(');
+			string head = line.Substring(0, open);
+			string args = line.Substring(open + 1, line.LastIndexOf(')') - open - 1);
+			if (head == "#ctor") {
+				mIsConstructor = true;
+				mName = head;
+				mReturnType = new ParameterInfo("void");
+			}
+			else {
+				int space = head.LastIndexOf(' ');
+				mName = head.Substring(space + 1);
+				mReturnType = new ParameterInfo(head.Substring(0, space));
+			}
+			mNormalizedName = Generator.NormalizeName(mName);
+			if (args.Length > 0) {
+				foreach (string type in args.Split(',')) {
+					mParameters.Add(new ParameterInfo(type));
+				}
+			}
+			mInfo = mName + "(" + args + ")";
+			mOverrides = !mIsConstructor && owner.Parent != null && owner.Parent.FindMethod(mInfo) != null;
+		}
+
+		/// <summary>
 		/// Clones the parameter list but shares ReturnType; the copy is always abstract, and
 		/// overrides marks that an ancestor declares the same signature.
 		/// </summary>
