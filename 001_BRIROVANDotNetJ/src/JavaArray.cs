@@ -111,14 +111,6 @@ namespace BRIROVAN.DotNetJ
 
             _ElementType = arrayType;
             
-            if (_ElementType == Message.ArrayTypes.REFID) 
-            {
-                // Runs before Identity is assigned further down, so this relies on an identity
-                // already being set when the array type is REFID.
-                Identity.ObjRef.TypeInfo.TypeName =
-                    elementType;
-            }
-            
             Message.ArrayDims dims = 
                 new Message.ArrayDims();
             // One ArrayDim for each dimension, kept in the same order. For example, lengths {3, 4}
@@ -156,6 +148,9 @@ namespace BRIROVAN.DotNetJ
                 
                 JavaObjRef objRef =
                     new JavaObjRef(refid.ObjectRefid.String);
+                // SetValue names the element class of an object array in its parameters.
+                if (_ElementType == Message.ArrayTypes.REFID)
+                    objRef.TypeInfo = new JavaTypeInfo(elementType);
                 
                 Identity = new JavaIdentity(
                     objRef,
@@ -174,7 +169,8 @@ namespace BRIROVAN.DotNetJ
                 // A Java exception raised during creation surfaces as a WrappedJavaException that
                 // refers to the remote exception object.
                 throw new WrappedJavaException(new JavaObjRef(
-                         response.CallResponse.Exception.ObjectRefid.String));
+                         response.CallResponse.Exception.ObjectRefid.String)
+                         { TypeInfo = new JavaTypeInfo(response.CallResponse.Exception.ClassName.Name) });
             }
             else
                 throw new Message.MalformedMessageException();
@@ -400,17 +396,16 @@ namespace BRIROVAN.DotNetJ
         #region GetLength
 
         /// <summary>
-        /// This adds the dimension lengths together instead of multiplying them, so a 3 by 4 array
-        /// reports 7.
+        /// The number of elements in all dimensions, so a 3 by 4 array reports 12.
         /// </summary>
         public int Length
         {
             get 
             {
-                int length = 0;
+                int length = 1;
                 for (int i = 0; i < _Lengths.Length; ++i)
                 {
-                    length += _Lengths[i];
+                    length *= _Lengths[i];
                 }
                 return length;
             }

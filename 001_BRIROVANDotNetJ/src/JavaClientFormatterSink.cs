@@ -281,7 +281,8 @@ namespace BRIROVAN.DotNetJ {
 			else if (cr.IsException) {
 				return new ReturnMessage(
 					new WrappedJavaException(
-						new JavaObjRef(cr.Exception.ObjectRefid.String)),
+						new JavaObjRef(cr.Exception.ObjectRefid.String)
+						{ TypeInfo = new JavaTypeInfo(cr.Exception.ClassName.Name) }),
 					msg);
 			}
 			else throw new MalformedMessageException();

@@ -80,7 +80,8 @@ namespace BRIROVAN.DotNetJ
 					// A second sink is created under the returned reference id, so every later
 					// Invoke or field read on this object goes straight to that remote instance.
 					Identity = new JavaIdentity(
-						new JavaObjRef(mResponse.CallResponse.Result.ResponseValue.ObjectRefid.String),
+						new JavaObjRef(mResponse.CallResponse.Result.ResponseValue.ObjectRefid.String)
+						{ TypeInfo = new JavaTypeInfo(mResponse.CallResponse.Result.ResponseValue.ClassName.Name) },
 						channel.CreateMessageSink( channelUrl + "/" + mResponse.CallResponse.Result.ResponseValue.ObjectRefid.String,
 						null, out uri ),
 						channelUrl);
@@ -90,10 +91,11 @@ namespace BRIROVAN.DotNetJ
 				}
 				else if( mResponse.IsCallResponse && mResponse.CallResponse.IsException)
 				{
-					// The exception object is not fetched here; only its reference id is wrapped,
-					// and this exception is not a MalformedMessageException or IOException, so it
+					// The exception object is not fetched here; only its reference id and class
+					// name are wrapped, and this exception is not a MalformedMessageException or IOException, so it
 					// passes the catch blocks unchanged.
-					throw new WrappedJavaException(new JavaObjRef(mResponse.CallResponse.Exception.ObjectRefid.String));
+					throw new WrappedJavaException(new JavaObjRef(mResponse.CallResponse.Exception.ObjectRefid.String)
+						{ TypeInfo = new JavaTypeInfo(mResponse.CallResponse.Exception.ClassName.Name) });
 				}
 				else
 					throw new MalformedMessageException();
@@ -315,12 +317,12 @@ namespace BRIROVAN.DotNetJ
 					// other java objects
 					else if( argVals[i] is JavaObject )
 					{
-						// A handle passes by its reference id and its remote type name; TypeInfo
-						// must be set on its ObjRef, or this throws.
+						// A handle passes by its reference id and its remote type name.
 						paramArray.Add(
+							new Parameter(
 							new ObjectRefidParameter(
 							new ObjectRefid(((JavaObject)argVals[i]).Identity.ObjRef.URI),
-							new ClassName(((JavaObject)argVals[i]).Identity.ObjRef.TypeInfo.TypeName)));
+							new ClassName(((JavaObject)argVals[i]).Identity.ObjRef.TypeInfo.TypeName))));
 					}
 
 					// null object
@@ -329,9 +331,10 @@ namespace BRIROVAN.DotNetJ
 						// A null with a non-array type name is sent as a null reference typed by
 						// the declared name, so the remote side can still pick an overload.
 						paramArray.Add(
+							new Parameter(
 							new ObjectRefidParameter(
 							new ObjectRefid(new NullJavaObjRef().URI),
-							new ClassName(argTypes[i])));
+							new ClassName(argTypes[i]))));
 					}
 
 					// null array
@@ -389,7 +392,9 @@ namespace BRIROVAN.DotNetJ
 							new Parameter(
 							new ArrayRefParameter(
 							new ObjectRefid(ref0.URI),
-							new ArrayType(arrayType),
+							arrayType == ArrayTypes.REFID ? new ArrayType(new ClassName(argVals[i] is JavaArray ?
+								((JavaThing)argVals[i]).Identity.ObjRef.TypeInfo.TypeName : argTypes[i].Substring(0,firstPos)))
+								: new ArrayType(arrayType),
 							new ArrayRank(rank))));
 					}
 

@@ -17,7 +17,7 @@ namespace BRIROVAN.DotNetJ.Tests
 
         public JavaServer() : this(300) { }
 
-        public JavaServer(int leaseSeconds)
+        internal JavaServer(int leaseSeconds)
         {
             var info = new ProcessStartInfo("java",
                 "-cp \"" + ClassPath + "\" com.brirovan.dotnetj.server.Server 0 " + leaseSeconds)

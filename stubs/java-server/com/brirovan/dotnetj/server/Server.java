@@ -265,7 +265,8 @@ public class Server {
                     if (ctor == null) throw new NoSuchMethodException(className + ".<init>" + describe(args));
                     Object o = ctor.newInstance(values);
                     out.writeByte(1);
-                    s.writeValue(out, c, o, false);
+                    out.writeByte(0x04); // a created instance is always an object reference
+                    s.writeObject(out, o);
                 }
             };
         }
