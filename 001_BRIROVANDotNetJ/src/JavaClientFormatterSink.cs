@@ -225,9 +225,10 @@ namespace BRIROVAN.DotNetJ {
 							{
 								Type objectType = con.ActivationType;
 								// Unlike ordinary refid results, no client lease is set for an
-								// activated object here.
-								Object o = RemotingServices.Connect(objectType, baseUri+"/"+result.ResponseValue.ObjectRefid.String);
-								retVal = new NestedLocalReturnMessage2(o,
+								// activated object here. The activator builds the proxy from this
+								// ObjRef; with no ChannelInfo the registered java channel makes its sink.
+								ObjRef o = new JavaObjRef(baseUri+"/"+result.ResponseValue.ObjectRefid.String) { ChannelInfo = null };
+								retVal = new NestedLocalReturnMessage(o,
 									((System.Runtime.Remoting.Activation.IConstructionCallMessage)msg.InArgs[0]).LogicalCallContext,
 									(System.Runtime.Remoting.Activation.IConstructionCallMessage)msg.InArgs[0]);
 							}
@@ -337,8 +338,8 @@ namespace BRIROVAN.DotNetJ {
 				paremeters));
 			}
 			int counter = 0;
-			foreach (Object o in msg.Args) {
-				System.Reflection.MethodInfo mi = (System.Reflection.MethodInfo) msg.MethodBase;
+			foreach (Object o in (con != null ? con.Args : msg.Args)) {
+				System.Reflection.MethodBase mi = con != null ? con.MethodBase : msg.MethodBase;
 				Type paramType = mi.GetParameters()[counter].ParameterType;
 				// A null non-array argument is sent as a null object reference typed by its
 				// declared parameter type, so the Java side can pick an overload.
@@ -355,6 +356,7 @@ namespace BRIROVAN.DotNetJ {
 				}
 				else if (o is Array) {
 					ArrayParameterValues apvs = new ArrayParameterValues();
+					ArrayValParameter avp;
 					Array a = (Array)o;
 					Type elemType = a.GetType().GetElementType();
 					// Interface element types are treated as remote references as well; every
@@ -365,7 +367,7 @@ namespace BRIROVAN.DotNetJ {
 						{
 							classname=typesSignature[counter];
 						}
-						new ArrayValParameter(new ArrayType(new ClassName(classname)), apvs);
+						avp = new ArrayValParameter(new ArrayType(new ClassName(classname)), apvs);
 						foreach (MarshalByRefObject mbr in a) {
 							if (mbr != null)
 								apvs.AddValue(new ArrayParameterValue(new ObjectRefid(
@@ -375,47 +377,47 @@ namespace BRIROVAN.DotNetJ {
 						}
 					}
 					else if (a.GetType()==typeof(Boolean[])) {
-						new ArrayValParameter(new ArrayType(ArrayTypes.BOOL), apvs);
+						avp = new ArrayValParameter(new ArrayType(ArrayTypes.BOOL), apvs);
 						foreach (Boolean b in a)
 							apvs.AddValue(new ArrayParameterValue(new Bool(b)));
 					}
 					else if (a.GetType()==typeof(byte[])) {
-						new ArrayValParameter(new ArrayType(ArrayTypes.BYTE), apvs);
+						avp = new ArrayValParameter(new ArrayType(ArrayTypes.BYTE), apvs);
 						foreach (byte b in a)
 							apvs.AddValue(new ArrayParameterValue(new Message.Byte(b)));
 					}
 					else if (a.GetType()==typeof(Int16[])) {
-						new ArrayValParameter(new ArrayType(ArrayTypes.SHORT), apvs);
+						avp = new ArrayValParameter(new ArrayType(ArrayTypes.SHORT), apvs);
 						foreach (Int16 i in a)
 							apvs.AddValue(new ArrayParameterValue(new Short(i)));
 					}
 					else if (a.GetType()==typeof(char[])) {
-						new ArrayValParameter(new ArrayType(ArrayTypes.CHAR), apvs);
+						avp = new ArrayValParameter(new ArrayType(ArrayTypes.CHAR), apvs);
 						foreach (char c in a)
 							apvs.AddValue(new ArrayParameterValue(new Message.Char(c)));
 					}
 					else if (a.GetType()==typeof(Int32[])) {
-						new ArrayValParameter(new ArrayType(ArrayTypes.INT), apvs);
+						avp = new ArrayValParameter(new ArrayType(ArrayTypes.INT), apvs);
 						foreach (Int32 i in a)
 							apvs.AddValue(new ArrayParameterValue(new Int(i)));
 					}
 					else if (a.GetType()==typeof(float[])) {
-						new ArrayValParameter(new ArrayType(ArrayTypes.FLOAT), apvs);
+						avp = new ArrayValParameter(new ArrayType(ArrayTypes.FLOAT), apvs);
 						foreach (float f in a)
 							apvs.AddValue(new ArrayParameterValue(new Float(f)));
 					}
 					else if (a.GetType()==typeof(Int64[])) {
-						new ArrayValParameter(new ArrayType(ArrayTypes.LONG), apvs);
+						avp = new ArrayValParameter(new ArrayType(ArrayTypes.LONG), apvs);
 						foreach (Int64 i in a)
 							apvs.AddValue(new ArrayParameterValue(new Long(i)));
 					}
 					else if (a.GetType()==typeof(double[])) {
-						new ArrayValParameter(new ArrayType(ArrayTypes.DOUBLE), apvs);
+						avp = new ArrayValParameter(new ArrayType(ArrayTypes.DOUBLE), apvs);
 						foreach (double d in a)
 							apvs.AddValue(new ArrayParameterValue(new Message.Double(d)));
 					}
 					else if (a.GetType()==typeof(String[])) {
-						new ArrayValParameter(new ArrayType(ArrayTypes.STRING), apvs);
+						avp = new ArrayValParameter(new ArrayType(ArrayTypes.STRING), apvs);
 						foreach (string s in a)
 							apvs.AddValue(new ArrayParameterValue(new String4(s)));
 					}
@@ -423,6 +425,7 @@ namespace BRIROVAN.DotNetJ {
 						// Arrays of any other element type cannot be sent.
 						throw new System.ArgumentException();					
 					}
+					paremeters.AddParameter(new Parameter(avp));
 				}
 				else if (o is MarshalByRefObject) {
 					MarshalByRefObject mbr = (MarshalByRefObject)o;
@@ -475,6 +478,12 @@ namespace BRIROVAN.DotNetJ {
 			if ((objRef=RemotingServices.GetObjRefForProxy(mbr)) == null) {
 				string oid = RemotingServices.GetObjectUri(mbr);
 				_channel.Parse(oid, out oid);
+				objRef = new JavaObjRef(oid);
+			}
+			else {
+				// A proxy's ObjRef holds the whole java:// URL; only the refid goes out.
+				string oid;
+				_channel.Parse(objRef.URI, out oid);
 				objRef = new JavaObjRef(oid);
 			}
 			return objRef;
