@@ -6,7 +6,6 @@ using System.Collections;
 using System.Threading;
 using BRIROVAN.DotNetJ.Message;
 using System.Runtime.Remoting.Lifetime;
-using Exception = System.Exception;
 
 namespace BRIROVAN.DotNetJ
 {
@@ -29,9 +28,11 @@ namespace BRIROVAN.DotNetJ
 		private static void TimerCallback( object state )
 		{
 			ArrayList removeClients = new ArrayList();
-			// Removals are collected and applied after the loop, because removing from a list
-			// while enumerating it throws.
-			foreach( ClientsLease c in _clients )
+			ArrayList clients;
+			// The loop runs over a copy, and removals are applied after it, because changing a
+			// list while enumerating it throws (SetClientLease adds from other threads).
+			lock( _clients ) clients = (ArrayList)_clients.Clone();
+			foreach( ClientsLease c in clients )
 			{
 				Monitor.Enter( c );
 				try
@@ -60,7 +61,7 @@ namespace BRIROVAN.DotNetJ
 					Monitor.Exit( c );
 				}
 			}
-			foreach( Object o in removeClients )
+			lock( _clients ) foreach( Object o in removeClients )
 			{
 				_clients.Remove(o);
 			}
@@ -80,10 +81,15 @@ namespace BRIROVAN.DotNetJ
 
 		internal static void SetClientLease( Object o, ObjRef r, short seconds)
 		{
+			lock( _clients ) {
 			ClientsLease l = FindClientLease(o);
 			if( l == null )
 			{
-				l = new ClientsLease(r,seconds);
+				// DGC messages go to the object's own URL: a JavaThing's channel URL plus its
+				// refid, or the URL in a remoting proxy's ObjRef.
+				l = new ClientsLease(r,seconds, o is JavaThing ?
+					((JavaThing)o).Identity.ChannelURL + "/" + r.URI :
+					RemotingServices.GetObjRefForProxy((MarshalByRefObject)o).URI);
 				l.AddClient(o);
 				_clients.Add(l);
 			} else
@@ -100,18 +106,21 @@ namespace BRIROVAN.DotNetJ
 					Monitor.Exit(l);
 				}
 			}
+			}
 		}
 
 		private class ClientsLease
 		{
 			private short _seconds;
 			private ObjRef _objref;
+			private string _url;
 			private ArrayList _refs = new ArrayList();
 
-			internal ClientsLease( ObjRef r, short seconds)
+			internal ClientsLease( ObjRef r, short seconds, string url)
 			{
 				_objref = r;
 				_seconds = seconds;
+				_url = url;
 			}
 
 			internal bool IsEmpty
@@ -164,14 +173,14 @@ namespace BRIROVAN.DotNetJ
 			{
 				try
 				{
-					IChannelSender s = (IChannelSender)ChannelServices.GetChannel("java");
+					IChannelSender s = JavaChannelServices.FindClientChannel();
 					String obj;
-					IMessageSink ims = s.CreateMessageSink(_objref.URI,null,out obj);
+					IMessageSink ims = s.CreateMessageSink(_url,null,out obj);
 					
 					Message.Message req = new Message.Message(
 						new Dgc(new ObjectRefid(_objref.URI)));
-					DgcResponse res = (DgcResponse)ims.SyncProcessMessage(req);		
-				} catch( Exception )
+					DgcResponse res = ((MessageResponse)ims.SyncProcessMessage(req)).DgcResponse;		
+				} catch( RemotingException )
 				{
 				}
 			}
@@ -179,19 +188,19 @@ namespace BRIROVAN.DotNetJ
 			{
 				try
 				{
-					IChannelSender s = (IChannelSender)ChannelServices.GetChannel("java");
+					IChannelSender s = JavaChannelServices.FindClientChannel();
 					String obj;
-					IMessageSink ims = s.CreateMessageSink(_objref.URI,null,out obj);
+					IMessageSink ims = s.CreateMessageSink(_url,null,out obj);
 					
 					Message.Message req = new Message.Message(
 						new Dgc(new ObjectRefid(_objref.URI), new Lease((short)Math.Min(short.MaxValue,LifetimeServices.LeaseTime.TotalSeconds))));
-					DgcResponse res = (DgcResponse)ims.SyncProcessMessage(req);		
+					DgcResponse res = ((MessageResponse)ims.SyncProcessMessage(req)).DgcResponse;		
 					if( res.IsLease)
 					{
 						short i = res.Lease.Seconds;
 						this.Seconds = i;
 					}
-				} catch( Exception )
+				} catch( RemotingException )
 				{
 				}
 			}

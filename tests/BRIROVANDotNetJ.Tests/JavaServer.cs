@@ -7,20 +7,21 @@ namespace BRIROVAN.DotNetJ.Tests
 {
     /// <summary>
     /// Starts the Java-side stand-in (stubs/java-server, compiled by the build into bin/.../java)
-    /// on a free loopback port, and stops it at the end.
+    /// on a free loopback port, with a short lease so that every test also runs through lease
+    /// renewal, and stops it at the end. One for the whole run: a stopped server would stall the
+    /// library's lease timer.
     /// </summary>
     public class JavaServer : IDisposable
     {
+        public const int LeaseSeconds = 4;
         public static readonly string ClassPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "java");
         private readonly Process _process;
         public readonly string Url;
 
-        public JavaServer() : this(300) { }
-
-        internal JavaServer(int leaseSeconds)
+        public JavaServer()
         {
             var info = new ProcessStartInfo("java",
-                "-cp \"" + ClassPath + "\" com.brirovan.dotnetj.server.Server 0 " + leaseSeconds)
+                "-cp \"" + ClassPath + "\" com.brirovan.dotnetj.server.Server 0 " + LeaseSeconds)
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
