@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.Remoting.Channels;
 using Xunit;
 
 namespace BRIROVAN.DotNetJ.Tests
@@ -29,6 +30,7 @@ namespace BRIROVAN.DotNetJ.Tests
             _process = Process.Start(info);
             string line = _process.StandardOutput.ReadLine();
             Url = "java://" + line.Substring(line.LastIndexOf(' ') + 1);
+            ChannelServices.RegisterChannel(new JavaClientChannel(), false);
         }
 
         public void Dispose()

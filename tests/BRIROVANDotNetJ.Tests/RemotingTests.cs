@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Remoting;
-using System.Runtime.Remoting.Channels;
 using Xunit;
 
 namespace BRIROVAN.DotNetJ.Tests
@@ -44,7 +43,6 @@ namespace BRIROVAN.DotNetJ.Tests
             lock (Registered)
             {
                 if (_registered) return;
-                ChannelServices.RegisterChannel(new JavaClientChannel(), false);
                 RemotingConfiguration.RegisterActivatedClientType(typeof(Calculator), _url);
                 _registered = true;
             }
