@@ -63,7 +63,7 @@ namespace BRIROVAN.DotNetJ
 			out ITransportHeaders responseHeaders, out Stream responseStream )
 		{
 			IPAddress[] addresses = Dns.GetHostAddresses(_host);
-			// The Java side listens on IPv4, so an IPv4 address of the host is taken first.
+			// An IPv4 address first: a Java side bound to 127.0.0.1 is not reached through ::1.
 			IPAddress address = Array.Find(addresses,
 				a => a.AddressFamily == AddressFamily.InterNetwork) ?? addresses[0];
 			Socket s = new Socket(address.AddressFamily, SocketType.Stream, ProtocolType.Tcp);

@@ -23,6 +23,7 @@ namespace BRIROVAN.DotNetJ.Tests
             var list = new JavaObject(_url, "java.util.ArrayList");
             list.Invoke("add", "java.lang.Object", new JavaObject(_url, "java.lang.StringBuilder", new[] { ParameterTypeNames.STRING }, new object[] { "x" }));
             Assert.Equal(1, list.Invoke("size"));
+            Assert.Null(list.Invoke("clear"));
 
             JavaObject calc = Calculator(5);
             Assert.Equal(8, calc.Invoke("add", ParameterTypeNames.INT, 3));

@@ -52,7 +52,7 @@ namespace BRIROVAN.DotNetJ.Tests
 
             Assert.Equal("", RunStuber("/out:" + dll, "/ref:" + dotnetj, _url, "sample.Calculator"));
 
-            Assert.True(File.Exists(dll + ".cs"));
+            Assert.Contains("public override string toString()", File.ReadAllText(dll + ".cs"));
             System.Type type = Assembly.LoadFrom(dll).GetType("sample.Calculator");
             RemotingConfiguration.RegisterActivatedClientType(type, _url);
             object calc = Activator.CreateInstance(type, 40);

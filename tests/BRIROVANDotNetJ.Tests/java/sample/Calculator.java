@@ -42,6 +42,11 @@ public class Calculator {
         return new Calculator(total + other.total);
     }
 
+    @Override
+    public String toString() {
+        return "Calculator " + total;
+    }
+
     public static int max(int a, int b) {
         return Math.max(a, b);
     }
