@@ -71,7 +71,7 @@ public class Server {
             out.writeByte(1);
             Call call = readCall(in);
             try {
-                call.run(this, out);
+                call.run(out);
             } catch (Throwable t) {
                 if (t instanceof InvocationTargetException && t.getCause() != null) t = t.getCause();
                 out.writeByte(0);
@@ -235,8 +235,9 @@ public class Server {
 
     // ---- calls ----
 
-    abstract static class Call {
-        abstract void run(Server s, DataOutputStream out) throws Exception;
+    /** A parsed call; running it writes the result after the call kind byte. */
+    interface Call {
+        void run(DataOutputStream out) throws Exception;
     }
 
     Call readCall(DataInputStream in) throws IOException {
@@ -247,65 +248,62 @@ public class Server {
             String name = readString2(in);
             boolean byValue = in.readUnsignedByte() == 1;
             Arg[] args = readArgs(in);
-            return new Call() {
-                void run(Server s, DataOutputStream out) throws Exception {
-                    s.invoke(refid, field, name, byValue, s.resolve(args), args, out);
-                }
-            };
+            return out -> invoke(refid, field, name, byValue, resolve(args), args, out);
         }
         if (op == 0x01) {
             String className = readString2(in);
             in.readUnsignedByte(); // 0x01: create an instance
             Arg[] args = readArgs(in);
-            return new Call() {
-                void run(Server s, DataOutputStream out) throws Exception {
-                    Class<?> c = Class.forName(className);
-                    Object[] values = s.resolve(args);
-                    Constructor<?> ctor = (Constructor<?>) choose(c.getConstructors(), args, values);
-                    if (ctor == null) throw new NoSuchMethodException(className + ".<init>" + describe(args));
-                    Object o = ctor.newInstance(values);
-                    out.writeByte(1);
-                    out.writeByte(0x04); // a created instance is always an object reference
-                    s.writeObject(out, o);
-                }
+            return out -> {
+                Class<?> c = Class.forName(className);
+                Object[] values = resolve(args);
+                Constructor<?> ctor = (Constructor<?>) choose(c.getConstructors(), args, values);
+                if (ctor == null) throw new NoSuchMethodException(className + ".<init>" + describe(args));
+                Object o = ctor.newInstance(values);
+                out.writeByte(1);
+                out.writeByte(0x04); // a created instance is always an object reference
+                writeObject(out, o);
             };
         }
         if (op == 0x40) {
             Class<?> type = readArrayType(in);
             int[] lengths = readInts(in);
             readArgs(in);
-            return new Call() {
-                void run(Server s, DataOutputStream out) throws Exception {
-                    Object a = Array.newInstance(type, lengths);
-                    out.writeByte(1);
-                    s.writeValue(out, a.getClass(), a, false);
-                }
+            return out -> {
+                Object a = Array.newInstance(type, lengths);
+                out.writeByte(1);
+                writeValue(out, a.getClass(), a, false);
             };
         }
         if (op == 0x3E || op == 0x3F) {
             String refid = readString2(in);
             int[] indices = readInts(in);
             Arg[] args = readArgs(in);
-            return new Call() {
-                void run(Server s, DataOutputStream out) throws Exception {
-                    Object a = s.get(refid);
-                    Class<?> type = a.getClass();
-                    int last = indices.length - 1;
-                    for (int i = 0; i < last; i++) {
-                        a = Array.get(a, indices[i]);
-                        type = type.getComponentType();
-                    }
+            return out -> {
+                Object a = get(refid);
+                Class<?> type = a.getClass();
+                int last = indices.length - 1;
+                for (int i = 0; i < last; i++) {
+                    a = Array.get(a, indices[i]);
+                    type = type.getComponentType();
+                }
+                // Everything that can throw runs before the RESULT byte, so that a failure is
+                // answered as an exception reply.
+                if (op == 0x3F) {
+                    Array.set(a, indices[last], resolve(args)[0]);
                     out.writeByte(1);
-                    if (op == 0x3F) {
-                        Array.set(a, indices[last], s.resolve(args)[0]);
-                        out.writeByte(0x06);
-                    } else if (indices.length == 0 && Array.getLength(a) == 1) {
-                        s.writeValue(out, type.getComponentType(), Array.get(a, 0), true);
-                    } else if (indices.length == 0) {
-                        s.writeValue(out, type, a, true);
-                    } else {
-                        s.writeValue(out, type.getComponentType(), Array.get(a, indices[last]), false);
-                    }
+                    out.writeByte(0x06);
+                } else if (indices.length == 0 && Array.getLength(a) == 1) {
+                    Object element = Array.get(a, 0);
+                    out.writeByte(1);
+                    writeValue(out, type.getComponentType(), element, true);
+                } else if (indices.length == 0) {
+                    out.writeByte(1);
+                    writeValue(out, type, a, true);
+                } else {
+                    Object element = Array.get(a, indices[last]);
+                    out.writeByte(1);
+                    writeValue(out, type.getComponentType(), element, false);
                 }
             };
         }
