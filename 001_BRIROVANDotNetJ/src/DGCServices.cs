@@ -86,9 +86,9 @@ namespace BRIROVAN.DotNetJ
 			if( l == null )
 			{
 				// DGC messages go to the object's own URL: a JavaThing's channel URL plus its
-				// refid, or the URL in a remoting proxy's ObjRef.
+				// refid, an activated object's ObjRef URL, or the URL in a remoting proxy's ObjRef.
 				l = new ClientsLease(r,seconds, o is JavaThing ?
-					((JavaThing)o).Identity.ChannelURL + "/" + r.URI :
+					((JavaThing)o).Identity.ChannelURL + "/" + r.URI : o is ObjRef ? ((ObjRef)o).URI :
 					RemotingServices.GetObjRefForProxy((MarshalByRefObject)o).URI);
 				l.AddClient(o);
 				_clients.Add(l);

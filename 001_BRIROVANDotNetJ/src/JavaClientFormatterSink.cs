@@ -224,10 +224,11 @@ namespace BRIROVAN.DotNetJ {
 							if (isActivationCall) // Returned from activation
 							{
 								Type objectType = con.ActivationType;
-								// Unlike ordinary refid results, no client lease is set for an
-								// activated object here. The activator builds the proxy from this
-								// ObjRef; with no ChannelInfo the registered java channel makes its sink.
+								// The activator builds the proxy from this ObjRef and keeps it while
+								// the proxy lives, so the client lease follows it; with no ChannelInfo
+								// the registered java channel makes its sink.
 								ObjRef o = new JavaObjRef(baseUri+"/"+result.ResponseValue.ObjectRefid.String) { ChannelInfo = null };
+								DGCServices.SetClientLease(o, new JavaObjRef(result.ResponseValue.ObjectRefid.String), result.ResponseValue.Lease.Seconds);
 								retVal = new NestedLocalReturnMessage(o,
 									((System.Runtime.Remoting.Activation.IConstructionCallMessage)msg.InArgs[0]).LogicalCallContext,
 									(System.Runtime.Remoting.Activation.IConstructionCallMessage)msg.InArgs[0]);

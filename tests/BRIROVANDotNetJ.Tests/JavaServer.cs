@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using Xunit;
 
@@ -9,8 +10,8 @@ namespace BRIROVAN.DotNetJ.Tests
     /// <summary>
     /// Starts the Java-side stand-in (stubs/java-server, compiled by the build into bin/.../java)
     /// on a free loopback port, with a short lease so that every test also runs through lease
-    /// renewal, and stops it at the end. One for the whole run: a stopped server would stall the
-    /// library's lease timer.
+    /// renewal, registers the java channel and the test stub for `new`, and stops it at the end.
+    /// One for the whole run: a stopped server would stall the library's lease timer.
     /// </summary>
     public class JavaServer : IDisposable
     {
@@ -31,6 +32,7 @@ namespace BRIROVAN.DotNetJ.Tests
             string line = _process.StandardOutput.ReadLine();
             Url = "java://" + line.Substring(line.LastIndexOf(' ') + 1);
             ChannelServices.RegisterChannel(new JavaClientChannel(), false);
+            RemotingConfiguration.RegisterActivatedClientType(typeof(Calculator), Url);
         }
 
         public void Dispose()

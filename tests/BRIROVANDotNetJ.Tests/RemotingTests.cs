@@ -33,19 +33,11 @@ namespace BRIROVAN.DotNetJ.Tests
     [Collection("java")]
     public class RemotingTests
     {
-        private static readonly object Registered = new object();
-        private static bool _registered;
         private readonly string _url;
 
         public RemotingTests(JavaServer server)
         {
             _url = server.Url;
-            lock (Registered)
-            {
-                if (_registered) return;
-                RemotingConfiguration.RegisterActivatedClientType(typeof(Calculator), _url);
-                _registered = true;
-            }
         }
 
         [Fact]
