@@ -223,7 +223,6 @@ namespace BRIROVAN.DotNetJ {
 
 							if (isActivationCall) // Returned from activation
 							{
-								Type objectType = con.ActivationType;
 								// The activator builds the proxy from this ObjRef and keeps it while
 								// the proxy lives, so the client lease follows it; with no ChannelInfo
 								// the registered java channel makes its sink.

@@ -92,8 +92,8 @@ namespace BRIROVAN.DotNetJ
 				else if( mResponse.IsCallResponse && mResponse.CallResponse.IsException)
 				{
 					// The exception object is not fetched here; only its reference id and class
-					// name are wrapped, and this exception is not a MalformedMessageException or IOException, so it
-					// passes the catch blocks unchanged.
+					// name are wrapped, and this exception is not a MalformedMessageException or
+					// IOException, so it passes the catch blocks unchanged.
 					throw new WrappedJavaException(new JavaObjRef(mResponse.CallResponse.Exception.ObjectRefid.String)
 						{ TypeInfo = new JavaTypeInfo(mResponse.CallResponse.Exception.ClassName.Name) });
 				}
