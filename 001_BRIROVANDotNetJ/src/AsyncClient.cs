@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -15,6 +16,7 @@ namespace BRIROVAN.DotNetJ {
 			internal ReceiveData mReceive = new ReceiveData(1000);
 
 			internal ManualResetEvent mLock = new ManualResetEvent(false);
+			internal SocketException mError;
 		}
 
 		class ReceiveData
@@ -45,7 +47,7 @@ namespace BRIROVAN.DotNetJ {
 
 		/// <summary>
 		/// Blocks until the peer closes its side, then returns every byte received; an empty array
-		/// if nothing came back.
+		/// if nothing came back. A socket error once connected is thrown as an IOException.
 		/// </summary>
 		internal static byte[] SendReceive(Socket s, EndPoint e, byte[] data)
 		{
@@ -60,6 +62,9 @@ namespace BRIROVAN.DotNetJ {
 			StartConnect(confState);
 
 			confState.mLock.WaitOne();
+			confState.mLock.Close();
+			if (confState.mError != null)
+				throw new IOException("Connection to the Java side failed", confState.mError);
 			return confState.mReceive.Data;
 		}
 
@@ -85,13 +90,25 @@ namespace BRIROVAN.DotNetJ {
 
 			try {
 				state.mSock.EndConnect(ar);
+			}
+			catch (SocketException e)
+			{
+				// Asynchronous connect failures also loop back into a new connect attempt; a reset
+				// means the connection was made and dropped, which ends the call as a failed send does.
+				if (e.SocketErrorCode == SocketError.ConnectionReset)
+					Fail(state, e);
+				else
+					StartConnect(state);
+				return;
+			}
+			try {
 				state.mSock.BeginSend(state.mSend, 0, state.mSend.Length, SocketFlags.None,
 					new AsyncCallback(SendCallback), state);
 			}
-			catch (SocketException)
+			catch (SocketException e)
 			{
-				// Asynchronous connect or send failures also loop back into a new connect attempt.
-				StartConnect(state);
+				// The socket is connected now, so a failed send ends the call.
+				Fail(state, e);
 			}
 		}
 
@@ -99,12 +116,18 @@ namespace BRIROVAN.DotNetJ {
 		{
 			var state = (ConnState)ar.AsyncState;
 
-			state.mSock.EndSend(ar);
+			try {
+				state.mSock.EndSend(ar);
 
-			// Shutting down the send side signals end of request; the reply is then read until the
-			// peer closes.
-			state.mSock.Shutdown(SocketShutdown.Send);
-			StartReceive(state);
+				// Shutting down the send side signals end of request; the reply is then read until
+				// the peer closes.
+				state.mSock.Shutdown(SocketShutdown.Send);
+				StartReceive(state);
+			}
+			catch (SocketException e)
+			{
+				Fail(state, e);
+			}
 		}
 
 		static void StartReceive(ConnState state)
@@ -117,19 +140,35 @@ namespace BRIROVAN.DotNetJ {
 		{
 			var state = (ConnState)ar.AsyncState;
 
-			int l = state.mSock.EndReceive(ar);
-			// A zero-byte read means the peer closed, so the socket is closed and the waiting
-			// caller released.
-			if (l > 0)
-			{
-				state.mReceive.Flush(l);
-				StartReceive(state);
+			try {
+				int l = state.mSock.EndReceive(ar);
+				// A zero-byte read means the peer closed, so the socket is closed and the waiting
+				// caller released.
+				if (l > 0)
+				{
+					state.mReceive.Flush(l);
+					StartReceive(state);
+				}
+				else
+				{
+					state.mSock.Close();
+					state.mLock.Set();
+				}
 			}
-			else
+			catch (SocketException e)
 			{
-				state.mSock.Close();
-				state.mLock.Set();
+				Fail(state, e);
 			}
+		}
+
+		/// <summary>
+		/// Closes the socket and releases the waiting caller with the error.
+		/// </summary>
+		static void Fail(ConnState state, SocketException e)
+		{
+			state.mError = e;
+			state.mSock.Close();
+			state.mLock.Set();
 		}
 
 	}

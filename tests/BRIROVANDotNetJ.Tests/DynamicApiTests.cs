@@ -1,3 +1,8 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.Remoting;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace BRIROVAN.DotNetJ.Tests
@@ -65,6 +70,29 @@ namespace BRIROVAN.DotNetJ.Tests
 
             var created = Assert.Throws<WrappedJavaException>(() => new JavaObject(_url, "no.such.Class"));
             Assert.Equal("java.lang.ClassNotFoundException", created.JavaExceptionClass);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AConnectionResetIsARemotingException(bool afterTheRequest)
+        {
+            // A peer that resets the connection at once (the connect or the send reports it), or once
+            // it has read the request (the receive does).
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Task.Run(() =>
+            {
+                using (Socket s = listener.AcceptSocket())
+                {
+                    while (afterTheRequest && s.Receive(new byte[1000]) > 0) { }
+                    s.LingerState = new LingerOption(true, 0);
+                }
+                listener.Stop();
+            });
+            Task call = Task.Run(() => new JavaObject("java://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port, "java.lang.Object"));
+            var e = Assert.Throws<AggregateException>(() => call.Wait(10000));
+            Assert.IsType<RemotingException>(e.InnerException);
         }
 
         [Fact]
