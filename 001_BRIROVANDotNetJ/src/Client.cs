@@ -50,7 +50,7 @@ namespace BRIROVAN.DotNetJ {
 				}
 				catch (SocketException) 
 				{
-					// ignore 
+					tcpClient.Close();
 				}
 				return false;
 			}

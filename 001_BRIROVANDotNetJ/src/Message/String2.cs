@@ -35,11 +35,15 @@ namespace BRIROVAN.DotNetJ.Message {
 		
 		public override void Read (System.IO.Stream s) {
 		
-			short l = (short)((s.ReadByte() & 0xff) << 8 | (s.ReadByte() & 0xff));
+			int l = (s.ReadByte() & 0xff) << 8 | (s.ReadByte() & 0xff);
 			byte[] b = new byte[l];
 			
-			for (int i = 0; i < l; i++)
-				b[i] = (byte)s.ReadByte();
+			for (int i = 0; i < l; i++) {
+				int c = s.ReadByte();
+				if (c < 0)
+					throw new MalformedMessageException();
+				b[i] = (byte)c;
+			}
 			
 			_v = System.Text.Encoding.UTF8.GetString(b);
 		}
