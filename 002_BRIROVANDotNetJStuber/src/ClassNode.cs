@@ -203,11 +203,12 @@ private System.Collections.Hashtable _Methods = new System.Collections.Hashtable
 			ClassNode[] treeInterf = TreeInterfaces;
 			foreach (ClassNode i in treeInterf) {
 				foreach (MethodInfo met in i.Methods) {
-					// Interface methods with no body in this class are added as abstract copies,
-					// which also makes the class abstract; Overrides is set when an ancestor
-					// already has that signature.
-					if (_Methods[met.Info] == null) {
-						MethodInfo mi = met.AbstractCopy(FindMethod(met.Info) != null);
+					// Interface methods with no body in this class or an ancestor are added as
+					// abstract copies, which also makes the class abstract; Overrides is set when an
+					// ancestor already has that signature (abstract).
+					MethodInfo found = FindMethod(met.Info);
+					if (_Methods[met.Info] == null && (found == null || found.IsAbstract)) {
+						MethodInfo mi = met.AbstractCopy(found != null);
 						_Methods.Add(mi.Info, mi);
 						_IsAbstract = true;
 					}

@@ -50,10 +50,11 @@ namespace BRIROVAN.DotNetJ.Tests
             string dll = Path.Combine(Path.GetTempPath(), "Sample" + Guid.NewGuid().ToString("N") + ".dll");
             string dotnetj = typeof(JavaObject).Assembly.Location;
 
-            Assert.Equal("", RunStuber("/out:" + dll, "/ref:" + dotnetj, _url, "sample.Calculator"));
+            Assert.Equal("", RunStuber("/out:" + dll, "/ref:" + dotnetj, _url, "sample.Calculator", "sample.ScientificCalculator"));
 
             Assert.Contains("public override string toString()", File.ReadAllText(dll + ".cs"));
-            System.Type type = Assembly.LoadFrom(dll).GetType("sample.Calculator");
+            Assembly stubs = Assembly.LoadFrom(dll);
+            System.Type type = stubs.GetType("sample.Calculator");
             RemotingConfiguration.RegisterActivatedClientType(type, _url);
             object calc = Activator.CreateInstance(type, 40);
             Assert.True(RemotingServices.IsTransparentProxy(calc));
@@ -61,6 +62,12 @@ namespace BRIROVAN.DotNetJ.Tests
             Assert.Equal("n=42", Call(calc, "describe", "n"));
             var e = Assert.Throws<WrappedJavaException>(() => Call(calc, "fail", "boom"));
             Assert.Equal("java.lang.IllegalStateException", e.JavaExceptionClass);
+
+            // A subclass that implements an interface only through its parent is not abstract.
+            System.Type sub = stubs.GetType("sample.ScientificCalculator");
+            RemotingConfiguration.RegisterActivatedClientType(sub, _url);
+            object sci = Activator.CreateInstance(sub, 3);
+            Assert.Equal(new object[] { 3, 9 }, new[] { Call(sci, "getAsInt"), Call(sci, "square") });
         }
 
         [Fact]

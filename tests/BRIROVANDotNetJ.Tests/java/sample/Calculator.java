@@ -1,7 +1,7 @@
 // Test data: a small Java class that the tests create and call through the client.
 package sample;
 
-public class Calculator {
+public class Calculator implements java.util.function.IntSupplier {
     public static int created;
     public int total;
 
@@ -24,6 +24,10 @@ public class Calculator {
         int[] r = new int[count];
         for (int i = 0; i < count; i++) r[i] = total + i;
         return r;
+    }
+
+    public int getAsInt() {
+        return total;
     }
 
     public String describe(String label) {
