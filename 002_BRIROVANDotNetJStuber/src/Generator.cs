@@ -171,9 +171,13 @@ namespace BRIROVAN.DotNetJ.Stuber
 					return kws[i] + "_";
 				}
 			}
-			for (int i=0; i<kws.Length; i++) {
-				pn = pn.Replace(kws[i]+".", kws[i] + "_.");
+			string[] segments = pn.Split('.');
+			for (int j=0; j<segments.Length-1; j++) {
+				if (Array.IndexOf(kws, segments[j]) >= 0) {
+					segments[j] += "_";
+				}
 			}
+			pn = String.Join(".", segments);
 			for (int i=0; i<kws.Length; i++) {
 				if (pn.EndsWith("." + kws[i])) {
 					pn = pn + "_";
