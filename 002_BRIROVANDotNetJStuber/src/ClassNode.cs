@@ -205,7 +205,7 @@ private System.Collections.Hashtable _Methods = new System.Collections.Hashtable
 				foreach (MethodInfo met in i.Methods) {
 					// Interface methods with no body in this class or an ancestor are added as
 					// abstract copies, which also makes the class abstract; Overrides is set when an
-					// ancestor already has that signature (abstract).
+					// ancestor declares that signature abstract.
 					MethodInfo found = FindMethod(met.Info);
 					if (_Methods[met.Info] == null && (found == null || found.IsAbstract)) {
 						MethodInfo mi = met.AbstractCopy(found != null);
