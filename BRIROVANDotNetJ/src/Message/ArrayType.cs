@@ -13,48 +13,48 @@ namespace BRIROVAN.DotNetJ.Message {
 		
 		public ArrayType (ClassName n) {
 		
-			AddPart(new Byte((byte)4));
+			AddPart(new Byte((byte)ArrayTypes.REFID));
 			AddPart(n);
 		}
 		
 		public bool IsBoolArray {
-			get { return ((Byte)this[0]).ByteValue == 8; }
+			get { return ((Byte)this[0]).ByteValue == (byte)ArrayTypes.BOOL; }
 		}
 		
 		public bool IsByteArray {
-			get { return ((Byte)this[0]).ByteValue == 9; }
+			get { return ((Byte)this[0]).ByteValue == (byte)ArrayTypes.BYTE; }
 		}
 		
 		public bool IsShortArray {
-			get { return ((Byte)this[0]).ByteValue == 10; }
+			get { return ((Byte)this[0]).ByteValue == (byte)ArrayTypes.SHORT; }
 		}
 		
 		public bool IsCharArray {
-			get { return ((Byte)this[0]).ByteValue == 11; }
+			get { return ((Byte)this[0]).ByteValue == (byte)ArrayTypes.CHAR; }
 		}
 		
 		public bool IsIntArray {
-			get { return ((Byte)this[0]).ByteValue == 12; }
+			get { return ((Byte)this[0]).ByteValue == (byte)ArrayTypes.INT; }
 		}
 		
 		public bool IsFloatArray {
-			get { return ((Byte)this[0]).ByteValue == 13; }
+			get { return ((Byte)this[0]).ByteValue == (byte)ArrayTypes.FLOAT; }
 		}
 		
 		public bool IsLongArray {
-			get { return ((Byte)this[0]).ByteValue == 14; }
+			get { return ((Byte)this[0]).ByteValue == (byte)ArrayTypes.LONG; }
 		}
 		
 		public bool IsDoubleArray {
-			get { return ((Byte)this[0]).ByteValue == 15; }
+			get { return ((Byte)this[0]).ByteValue == (byte)ArrayTypes.DOUBLE; }
 		}
 		
 		public bool IsStringArray {
-			get { return ((Byte)this[0]).ByteValue == 16; }
+			get { return ((Byte)this[0]).ByteValue == (byte)ArrayTypes.STRING; }
 		}
 		
 		public bool IsObjectRefidArray {
-			get { return ((Byte)this[0]).ByteValue == 4; }
+			get { return ((Byte)this[0]).ByteValue == (byte)ArrayTypes.REFID; }
 		}
 		
 		public ClassName ClassName {
@@ -71,7 +71,7 @@ namespace BRIROVAN.DotNetJ.Message {
 			AddPart(c);
 			c.Read(s);
 			
-			if (c.ByteValue == 4)
+			if (c.ByteValue == (byte)ArrayTypes.REFID)
 			{
 			
 				AddPart(new ClassName());

@@ -12,9 +12,9 @@ namespace BRIROVAN.DotNetJ.Message {
 			AddPart(b);
 			b.Read(s);
 			
-			if (b.ByteValue == 0)
+			if (b.ByteValue == (byte)Results.EXCEPTION)
 				AddPart(new Exception());
-			else if (b.ByteValue == 1)
+			else if (b.ByteValue == (byte)Results.RESULT)
 				AddPart(new Result());
 			else throw new MalformedMessageException();
 			
@@ -23,13 +23,13 @@ namespace BRIROVAN.DotNetJ.Message {
 		
 		public bool IsResult {
 			get {
-				return ((Byte)this[0]).ByteValue == 1;
+				return ((Byte)this[0]).ByteValue == (byte)Results.RESULT;
 			}
 		}
 		
 		public bool IsException {
 			get {
-				return ((Byte)this[0]).ByteValue == 0;
+				return ((Byte)this[0]).ByteValue == (byte)Results.EXCEPTION;
 			}
 		}
 		

@@ -4,14 +4,14 @@ namespace BRIROVAN.DotNetJ.Message {
 	
 		public Dgc (ObjectRefid r, Lease l) {
 		
-			AddPart(new Byte((byte)1));
+			AddPart(new Byte((byte)DgcTypes.LEASE));
 			AddPart(r);
 			AddPart(l);
 		}
 		
 		public Dgc (ObjectRefid r) {
 		
-			AddPart(new Byte((byte)2));
+			AddPart(new Byte((byte)DgcTypes.UNREFERENCED));
 			AddPart(r);
 		}
 	}

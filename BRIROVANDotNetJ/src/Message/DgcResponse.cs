@@ -12,7 +12,7 @@ namespace BRIROVAN.DotNetJ.Message {
 			AddPart(b);
 			b.Read(s);
 			
-			if (b.ByteValue == 1) {
+			if (b.ByteValue == (byte)DgcTypes.LEASE) {
 			
 				Lease l = new Lease();
 				AddPart(l);
@@ -25,7 +25,7 @@ namespace BRIROVAN.DotNetJ.Message {
 		}
 		
 		public bool IsLease {
-			get { return ((Byte)this[0]).ByteValue == 1; }
+			get { return ((Byte)this[0]).ByteValue == (byte)DgcTypes.LEASE; }
 		}
 	
 	}

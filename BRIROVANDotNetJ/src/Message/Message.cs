@@ -6,19 +6,19 @@ namespace BRIROVAN.DotNetJ.Message {
 	
 		public Message (Call c) {
 		
-			AddPart(new Byte((byte)1));
+			AddPart(new Byte((byte)MessageTypes.CALL));
 			AddPart(c);
 		}
 		
 		public Message (Dgc d) {
 		
-			AddPart(new Byte((byte)3));
+			AddPart(new Byte((byte)MessageTypes.DGC));
 			AddPart(d);
 		}
 		
 		public Message (Ping p) {
 		
-			AddPart(new Byte((byte)2));
+			AddPart(new Byte((byte)MessageTypes.PING));
 			AddPart(p);
 		}
 	}

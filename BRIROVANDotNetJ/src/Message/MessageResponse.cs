@@ -10,11 +10,11 @@ namespace BRIROVAN.DotNetJ.Message {
 			AddPart(t);
 			t.Read(s);
 			
-			if (t.ByteValue == 1)
+			if (t.ByteValue == (byte)MessageTypes.CALL)
 				AddPart(new CallResponse());
-			else if (t.ByteValue == 3)
+			else if (t.ByteValue == (byte)MessageTypes.DGC)
 				AddPart(new DgcResponse());
-			else if (t.ByteValue == 2)
+			else if (t.ByteValue == (byte)MessageTypes.PING)
 				AddPart(new PingResponse());
 			else
 				throw new MalformedMessageException();
@@ -24,19 +24,19 @@ namespace BRIROVAN.DotNetJ.Message {
 		
 		public bool IsCallResponse {
 			get {
-				return ((Byte)this[0]).ByteValue == 1;
+				return ((Byte)this[0]).ByteValue == (byte)MessageTypes.CALL;
 			}
 		}
 		
 		public bool IsDgcResponse {
 			get {
-				return ((Byte)this[0]).ByteValue == 3;
+				return ((Byte)this[0]).ByteValue == (byte)MessageTypes.DGC;
 			}
 		}
 		
 		public bool IsPingResponse {
 			get {
-				return ((Byte)this[0]).ByteValue == 2;
+				return ((Byte)this[0]).ByteValue == (byte)MessageTypes.PING;
 			}
 		}
 		

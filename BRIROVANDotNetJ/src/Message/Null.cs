@@ -2,7 +2,7 @@ namespace BRIROVAN.DotNetJ.Message {
 
 	public class Null:Byte {
 	
-		public Null () : base((byte)6) {
+		public Null () : base((byte)ResultTypes.NULL) {
 		
 		}
 	}

@@ -20,12 +20,12 @@ namespace BRIROVAN.DotNetJ.Message
 			AddPart(b);
 			b.Read(s);
 			// Marker 6 means null; only part 0 exists, so the other accessors must not be used.
-			if( b.ByteValue == 6 )
+			if( b.ByteValue == (byte)ResultTypes.NULL )
 			{
 				// This is empty;
 				return;
 			}
-			if( b.ByteValue == 64 )
+			if( b.ByteValue == (byte)ResultTypes.ARRAY_REF )
 			{
 				AddPart(new ArrayRef());
 				this[1].Read(s);
@@ -33,7 +33,7 @@ namespace BRIROVAN.DotNetJ.Message
 			}
 			// Inline array: type and length are read before the values, because the values part
 			// needs both to know how much to read.
-			if( b.ByteValue == 65 )
+			if( b.ByteValue == (byte)ResultTypes.ARRAY_VAL )
 			{
 				// Array
 				AddPart(new ArrayResponseType());
@@ -63,7 +63,7 @@ namespace BRIROVAN.DotNetJ.Message
 			get
 			{
 				// Valid on every result, since part 0 is always present.
-				return ((Byte)this[0]).ByteValue == 6;
+				return ((Byte)this[0]).ByteValue == (byte)ResultTypes.NULL;
 			}
 		}
 
@@ -71,7 +71,7 @@ namespace BRIROVAN.DotNetJ.Message
 		{
 			get
 			{
-				return ((Byte)this[0]).ByteValue == 64;
+				return ((Byte)this[0]).ByteValue == (byte)ResultTypes.ARRAY_REF;
 			}
 		}
 
@@ -79,7 +79,7 @@ namespace BRIROVAN.DotNetJ.Message
 		{
 			get
 			{
-				return ((Byte)this[0]).ByteValue == 65;
+				return ((Byte)this[0]).ByteValue == (byte)ResultTypes.ARRAY_VAL;
 			}
 		}
 
