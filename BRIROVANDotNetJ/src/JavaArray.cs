@@ -67,41 +67,41 @@ namespace BRIROVAN.DotNetJ
 
             // A "*" name that matches none of the cases keeps REFID but still builds the ArrayType
             // from that enum value instead of from a class name.
-            if (elementType.StartsWith("*"))
+            if (elementType.StartsWith(ParameterTypeNames._PREFIX))
             {
-                if (elementType == "*bool")
+                if (elementType == ParameterTypeNames.BOOL)
                 {
                     arrayType = Message.ArrayTypes.BOOL;
                 }
-                else if (elementType == "*byte")
+                else if (elementType == ParameterTypeNames.BYTE)
                 {
                     arrayType = Message.ArrayTypes.BYTE;
                 }
-                else if (elementType == "*short")
+                else if (elementType == ParameterTypeNames.SHORT)
                 {
                     arrayType = Message.ArrayTypes.SHORT;
                 }
-                else if (elementType == "*char")
+                else if (elementType == ParameterTypeNames.CHAR)
                 {
                     arrayType = Message.ArrayTypes.CHAR;
                 }
-                else if (elementType == "*int")
+                else if (elementType == ParameterTypeNames.INT)
                 {
                     arrayType = Message.ArrayTypes.INT;
                 }
-                else if (elementType == "*float")
+                else if (elementType == ParameterTypeNames.FLOAT)
                 {
                     arrayType = Message.ArrayTypes.FLOAT;
                 }
-                else if (elementType == "*long")
+                else if (elementType == ParameterTypeNames.LONG)
                 {
                     arrayType = Message.ArrayTypes.LONG;
                 }
-                else if (elementType == "*double")
+                else if (elementType == ParameterTypeNames.DOUBLE)
                 {
                     arrayType = Message.ArrayTypes.DOUBLE;
                 }
-                else if (elementType == "*string")
+                else if (elementType == ParameterTypeNames.STRING)
                 {
                     arrayType = Message.ArrayTypes.STRING;
                 }

@@ -192,7 +192,7 @@ namespace BRIROVAN.DotNetJ
 							new BRIROVAN.DotNetJ.Message.Double((double)argVals[i]) ));
 					}
 					else if( argVals[i] is string || 
-						argTypes[i]=="*string")
+						argTypes[i]==ParameterTypeNames.STRING)
 					{
 						// A null value whose declared type is "*string" ends up here, because the
 						// string check fails on null but the type test matches, so it is sent as a
@@ -358,28 +358,28 @@ namespace BRIROVAN.DotNetJ
 						else
 						{
 							string argType = argTypes[i].Substring(0,firstPos);
-							if( argType.StartsWith("*"))
+							if( argType.StartsWith(ParameterTypeNames._PREFIX))
 							{
 								// Primitive and string element types are written with a leading
 								// '*' ("*int[]"); any other starred name is rejected, and an
 								// unstarred name means an array of objects.
-								if( argType == "*bool" )
+								if( argType == ParameterTypeNames.BOOL )
 									arrayType = ArrayTypes.BOOL;
-								else if( argType == "*byte" )
+								else if( argType == ParameterTypeNames.BYTE )
 									arrayType = ArrayTypes.BYTE;
-								else if( argType == "*short" )
+								else if( argType == ParameterTypeNames.SHORT )
 									arrayType = ArrayTypes.SHORT;
-								else if( argType == "*char" )
+								else if( argType == ParameterTypeNames.CHAR )
 									arrayType = ArrayTypes.CHAR;
-								else if( argType == "*int" )
+								else if( argType == ParameterTypeNames.INT )
 									arrayType = ArrayTypes.INT;
-								else if( argType == "*float" )
+								else if( argType == ParameterTypeNames.FLOAT )
 									arrayType = ArrayTypes.FLOAT;
-								else if( argType == "*long" )
+								else if( argType == ParameterTypeNames.LONG )
 									arrayType = ArrayTypes.LONG;
-								else if( argType == "*double" )
+								else if( argType == ParameterTypeNames.DOUBLE )
 									arrayType = ArrayTypes.DOUBLE;
-								else if( argType == "*string" )
+								else if( argType == ParameterTypeNames.STRING )
 									arrayType = ArrayTypes.STRING;
 								else
 									throw new ArgumentException();

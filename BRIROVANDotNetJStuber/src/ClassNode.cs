@@ -29,7 +29,7 @@ private System.Collections.Hashtable _Methods = new System.Collections.Hashtable
 
 			// The description is a ';'-separated list; a first entry of "$i" marks an interface,
 			// otherwise entries are "extends", "implements" or member lines.
-			string classDesc = (string) JavaActivator.GetObject(channelUrl + "/java?com.brirovan.dotnetj.classinfo.ClassInfo").Invoke("getClassInfo", "*string", _Package.Name + "." + _Name);
+			string classDesc = (string) JavaActivator.GetObject(channelUrl + "/java?com.brirovan.dotnetj.classinfo.ClassInfo").Invoke("getClassInfo", ParameterTypeNames.STRING, _Package.Name + "." + _Name);
 			string[] desc = classDesc.Split(';');
 
 			// An empty description leaves the node neither class nor interface, with no members,
