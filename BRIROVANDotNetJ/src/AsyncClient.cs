@@ -51,21 +51,21 @@ namespace BRIROVAN.DotNetJ {
 		/// </summary>
 		internal static byte[] SendReceive(Socket s, EndPoint e, byte[] data)
 		{
-			var confState = new ConnState();
-			confState.mEP = e;
-			confState.mSock = s;
+			var state = new ConnState();
+			state.mEP = e;
+			state.mSock = s;
 			// Lingers up to 10 seconds on close so unsent bytes still get delivered.
-			confState.mSock.SetSocketOption(SocketOptionLevel.Socket,
+			state.mSock.SetSocketOption(SocketOptionLevel.Socket,
 				SocketOptionName.Linger, new LingerOption(true, 10));
 
-			confState.mSend = data;
-			StartConnect(confState);
+			state.mSend = data;
+			StartConnect(state);
 
-			confState.mLock.WaitOne();
-			confState.mLock.Close();
-			if (confState.mError != null)
-				throw new IOException("Connection to the Java side failed", confState.mError);
-			return confState.mReceive.Data;
+			state.mLock.WaitOne();
+			state.mLock.Close();
+			if (state.mError != null)
+				throw new IOException("Connection to the Java side failed", state.mError);
+			return state.mReceive.Data;
 		}
 
 		/// <summary>

@@ -143,11 +143,11 @@ namespace BRIROVAN.DotNetJ
                 response.CallResponse.IsResult &&
                 response.CallResponse.Result.IsArrayRef)
             {
-                Message.ArrayRef refid =
+                Message.ArrayRef arrayRef =
                     response.CallResponse.Result.ArrayRef;
                 
                 JavaObjRef objRef =
-                    new JavaObjRef(refid.ObjectRefid.String);
+                    new JavaObjRef(arrayRef.ObjectRefid.String);
                 // SetValue names the element class of an object array in its parameters.
                 if (_ElementType == Message.ArrayTypes.REFID)
                     objRef.TypeInfo = new JavaTypeInfo(elementType);
@@ -161,7 +161,7 @@ namespace BRIROVAN.DotNetJ
                 // Starts distributed garbage collection leasing for the new array, using the lease
                 // length the server returned in seconds.
                 DGCServices.SetClientLease(this, objRef,
-                                           refid.Lease.Seconds);
+                                           arrayRef.Lease.Seconds);
             }
             else if (response.IsCallResponse &&
                      response.CallResponse.IsException)

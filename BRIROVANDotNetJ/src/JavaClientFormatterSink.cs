@@ -298,7 +298,7 @@ namespace BRIROVAN.DotNetJ {
 			string oid = msg.Uri;
 			// Only the object part of the URI is kept as the target object id.
 			_channel.Parse(oid, out oid);
-			Parameters paremeters = new Parameters();
+			Parameters parameters = new Parameters();
 
 			System.Runtime.Remoting.Activation.IConstructionCallMessage con=null;
 			if (msg is System.Runtime.Remoting.Activation.IConstructionCallMessage) {
@@ -318,7 +318,7 @@ namespace BRIROVAN.DotNetJ {
 			  string qualifier=con.ActivationType.FullName;
 			  if (javaName!=null)
 				  qualifier=javaName.Name;
-			  message = new Message.Message(new Call(new Operation(new ClassName(qualifier)),paremeters));
+			  message = new Message.Message(new Call(new Operation(new ClassName(qualifier)),parameters));
 			}
 			else {
 			  javaName=(JavaNameAttribute)Attribute.GetCustomAttribute(msg.MethodBase, typeof(JavaMethodAttribute));
@@ -335,7 +335,7 @@ namespace BRIROVAN.DotNetJ {
 					new ObjectRefid(oid), 
 					new MethodName(methodName),
 					new ArrayReturnFlag(ArrayReturnFlags.VALUE)),
-				paremeters));
+				parameters));
 			}
 			int counter = 0;
 			foreach (Object o in (con != null ? con.Args : msg.Args)) {
@@ -349,7 +349,7 @@ namespace BRIROVAN.DotNetJ {
 					{
 					  typeName=typesSignature[counter];
 					}
-					paremeters.AddParameter(new Parameter(
+					parameters.AddParameter(new Parameter(
 						new ObjectRefidParameter(
 						new ObjectRefid(new NullJavaObjRef().URI),
 						new ClassName(typeName))));
@@ -425,7 +425,7 @@ namespace BRIROVAN.DotNetJ {
 						// Arrays of any other element type cannot be sent.
 						throw new System.ArgumentException();					
 					}
-					paremeters.AddParameter(new Parameter(avp));
+					parameters.AddParameter(new Parameter(avp));
 				}
 				else if (o is MarshalByRefObject) {
 					MarshalByRefObject mbr = (MarshalByRefObject)o;
@@ -445,26 +445,26 @@ namespace BRIROVAN.DotNetJ {
 					else
 					  p=new Parameter(new ObjectRefidParameter(new ObjectRefid(objRef.URI), new ClassName(name)));
 
-					paremeters.AddParameter(p);
+					parameters.AddParameter(p);
 				}
 				else if (o is Boolean)
-					paremeters.AddParameter(new Parameter(new Bool((bool)o)));
+					parameters.AddParameter(new Parameter(new Bool((bool)o)));
 				else if (o is byte)
-					paremeters.AddParameter(new Parameter(new Message.Byte((byte)o)));
+					parameters.AddParameter(new Parameter(new Message.Byte((byte)o)));
 				else if (o is Int16)
-					paremeters.AddParameter(new Parameter(new Short((Int16)o)));
+					parameters.AddParameter(new Parameter(new Short((Int16)o)));
 				else if (o is char)
-					paremeters.AddParameter(new Parameter(new Message.Char((char)o)));
+					parameters.AddParameter(new Parameter(new Message.Char((char)o)));
 				else if (o is Int32)
-					paremeters.AddParameter(new Parameter(new Int((Int32)o)));
+					parameters.AddParameter(new Parameter(new Int((Int32)o)));
 				else if (o is float)
-					paremeters.AddParameter(new Parameter(new Float((float)o)));
+					parameters.AddParameter(new Parameter(new Float((float)o)));
 				else if (o is Int64)
-					paremeters.AddParameter(new Parameter(new Long((Int64)o)));
+					parameters.AddParameter(new Parameter(new Long((Int64)o)));
 				else if (o is double)
-					paremeters.AddParameter(new Parameter(new Message.Double((double)o)));
+					parameters.AddParameter(new Parameter(new Message.Double((double)o)));
 				else if (o is String)
-					paremeters.AddParameter(new Parameter(new String4((string)o)));
+					parameters.AddParameter(new Parameter(new String4((string)o)));
 				// Arguments of types not listed above are silently skipped, yet the counter still
 				// advances.
 				counter++;

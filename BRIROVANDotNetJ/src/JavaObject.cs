@@ -44,7 +44,7 @@ namespace BRIROVAN.DotNetJ
 		/// </summary>
 		/// <param name="channelUrl">url for java channel</param>
 		/// <param name="className">Name of class to create an instance of</param>
-		/// <param name="argTsypes">types of constructor arguments as Strings</param>
+		/// <param name="argTypes">types of constructor arguments as Strings</param>
 		/// <param name="argVals">constructor argument values as objects</param>
 		public JavaObject( string channelUrl, string className, string[] argTypes, object[] argVals )
 		{
@@ -344,7 +344,7 @@ namespace BRIROVAN.DotNetJ
 						byte rank = (byte)((argTypes[i].Length-firstPos)/2);
 
 						// object
-						JavaObjRef ref0 = new NullJavaObjRef();
+						JavaObjRef arrayRef = new NullJavaObjRef();
 						ArrayTypes arrayType = ArrayTypes.REFID;
 
 						// An existing remote array (JavaArray) is passed by reference with its own
@@ -352,7 +352,7 @@ namespace BRIROVAN.DotNetJ
 						// type is read from the declared name.
 						if( argVals[i] is JavaArray )
 						{
-							ref0 = new JavaObjRef(((JavaThing)argVals[i]).Identity.ObjRef.URI);
+							arrayRef = new JavaObjRef(((JavaThing)argVals[i]).Identity.ObjRef.URI);
 							arrayType = ((JavaArray)argVals[i]).ElementType;
 						}
 						else
@@ -391,7 +391,7 @@ namespace BRIROVAN.DotNetJ
 						paramArray.Add( 
 							new Parameter(
 							new ArrayRefParameter(
-							new ObjectRefid(ref0.URI),
+							new ObjectRefid(arrayRef.URI),
 							arrayType == ArrayTypes.REFID ? new ArrayType(new ClassName(argVals[i] is JavaArray ?
 								((JavaThing)argVals[i]).Identity.ObjRef.TypeInfo.TypeName : argTypes[i].Substring(0,firstPos)))
 								: new ArrayType(arrayType),
@@ -487,13 +487,13 @@ namespace BRIROVAN.DotNetJ
                                 int i = 0;
                                 foreach (ArrayResponseValue objRes in arv)
                                 {
-                                    JavaObjRef ref0 =
+                                    JavaObjRef objRef =
                                         new JavaObjRef(objRes.ObjectRefid.String);
-                                    if (!ref0.IsNull)
+                                    if (!objRef.IsNull)
                                     {
-                                        ref0.TypeInfo = new JavaTypeInfo(objRes.ClassName.Name);
-                                        JavaIdentity ji = new JavaIdentity(ref0,
-                                            sender.CreateMessageSink(channelUrl + "/" + ref0.URI, null, out uri),
+                                        objRef.TypeInfo = new JavaTypeInfo(objRes.ClassName.Name);
+                                        JavaIdentity ji = new JavaIdentity(objRef,
+                                            sender.CreateMessageSink(channelUrl + "/" + objRef.URI, null, out uri),
                                             channelUrl);
                                         jo[i] = new JavaObject(ji, false);
                                         DGCServices.SetClientLease(jo[i], ji.ObjRef, objRes.Lease.Seconds);
@@ -585,17 +585,17 @@ namespace BRIROVAN.DotNetJ
                         {
                             if (result.ResponseType == ResultTypes.REFID)
                             {
-                                JavaObjRef ref0 =
+                                JavaObjRef objRef =
                                     new JavaObjRef(result.ResponseValue.ObjectRefid.String);
-                                ref0.TypeInfo = new JavaTypeInfo(result.ResponseValue.ClassName.Name);
-                                JavaIdentity ji = new JavaIdentity(ref0,
-                                    sender.CreateMessageSink(channelUrl + "/" + ref0.URI, null, out uri),
+                                objRef.TypeInfo = new JavaTypeInfo(result.ResponseValue.ClassName.Name);
+                                JavaIdentity ji = new JavaIdentity(objRef,
+                                    sender.CreateMessageSink(channelUrl + "/" + objRef.URI, null, out uri),
                                     channelUrl);
                                 // A returned object gets its own sink and lease, like a newly
                                 // constructed one.
-                                JavaObject object0 = new JavaObject(ji, false);
-                                DGCServices.SetClientLease(object0, object0.Identity.ObjRef, result.ResponseValue.Lease.Seconds);
-                                returnMe = object0;
+                                JavaObject javaObject = new JavaObject(ji, false);
+                                DGCServices.SetClientLease(javaObject, javaObject.Identity.ObjRef, result.ResponseValue.Lease.Seconds);
+                                returnMe = javaObject;
                             }
                             else if (result.ResponseType == ResultTypes.BOOL)
                             {
@@ -639,11 +639,11 @@ namespace BRIROVAN.DotNetJ
                     }
                     else if (cr.IsException)
                     {
-                        JavaObjRef ref0 =
+                        JavaObjRef objRef =
                             new JavaObjRef(cr.Exception.ObjectRefid.String);
-                        ref0.TypeInfo = new JavaTypeInfo(cr.Exception.ClassName.Name);
-                        JavaIdentity ji = new JavaIdentity(ref0,
-                            sender.CreateMessageSink(channelUrl + "/" + ref0.URI, null, out uri),
+                        objRef.TypeInfo = new JavaTypeInfo(cr.Exception.ClassName.Name);
+                        JavaIdentity ji = new JavaIdentity(objRef,
+                            sender.CreateMessageSink(channelUrl + "/" + objRef.URI, null, out uri),
                             channelUrl);
                         // A thrown Java exception comes back as a handle with IsException set and
                         // no client lease; callers must check IsException.

@@ -13,19 +13,19 @@ namespace BRIROVAN.DotNetJ
 			/// The table is static, shared by every thread and never cleared, and Hashtable.Add
 			/// throws if a uri is registered twice.
 			/// </summary>
-			private static Hashtable h = new Hashtable();
+			private static Hashtable _targets = new Hashtable();
 			
 			internal static void RegTargetMsgObj(IMethodCallMessage
 				msg,string uri)
 			{
-				h.Add(uri,msg);
+				_targets.Add(uri,msg);
 			}
 			
 			internal static IMethodCallMessage
 				FindTargetMsgObj(IMethodCallMessage container)
 			{
 				// Lookup is by the container message's Uri; an unregistered uri returns null.
-				return (IMethodCallMessage)h[container.Uri];
+				return (IMethodCallMessage)_targets[container.Uri];
 			}
 		}
 

@@ -95,10 +95,10 @@ private System.Collections.Hashtable _Methods = new System.Collections.Hashtable
 					return Interfaces;
 				}
 
-				ClassNode [] i2 = _Parent.TreeInterfaces;
-				ClassNode [] list = new ClassNode [i2.Length + _Interfaces.Count];
-				i2.CopyTo(list, 0);
-				_Interfaces.CopyTo(list, i2.Length);
+				ClassNode [] parentInterfaces = _Parent.TreeInterfaces;
+				ClassNode [] list = new ClassNode [parentInterfaces.Length + _Interfaces.Count];
+				parentInterfaces.CopyTo(list, 0);
+				_Interfaces.CopyTo(list, parentInterfaces.Length);
 				return list;
 			}
 		}

@@ -88,22 +88,22 @@ namespace BRIROVAN.DotNetJ.Stuber
 				return;
 			}
 
-			JavaArray array1 = (JavaArray) res.Invoke("getClasses");
-			JavaArray array2 = (JavaArray) res.Invoke("getUsedClasses");
-			JavaArray array3 = (JavaArray) res.Invoke("getInterfaces");
-			JavaArray array4 = (JavaArray) res.Invoke("getUsedInterfaces");
-			classes = new string [array1.Length + array2.Length + array3.Length + array4.Length];
-			for (int i = 0; i < array1.Length; i++) {
-				classes[i] = (string) array1[i];
+			JavaArray classArray = (JavaArray) res.Invoke("getClasses");
+			JavaArray usedClassArray = (JavaArray) res.Invoke("getUsedClasses");
+			JavaArray interfaceArray = (JavaArray) res.Invoke("getInterfaces");
+			JavaArray usedInterfaceArray = (JavaArray) res.Invoke("getUsedInterfaces");
+			classes = new string [classArray.Length + usedClassArray.Length + interfaceArray.Length + usedInterfaceArray.Length];
+			for (int i = 0; i < classArray.Length; i++) {
+				classes[i] = (string) classArray[i];
 			}
-			for (int j = 0; j < array2.Length; j++) {
-				classes[j + array1.Length] = (string) array2[j];
+			for (int j = 0; j < usedClassArray.Length; j++) {
+				classes[j + classArray.Length] = (string) usedClassArray[j];
 			}
-			for (int j = 0; j < array3.Length; j++) {
-				classes[j + array1.Length + array2.Length] = (string) array3[j];
+			for (int j = 0; j < interfaceArray.Length; j++) {
+				classes[j + classArray.Length + usedClassArray.Length] = (string) interfaceArray[j];
 			}
-			for (int j = 0; j < array4.Length; j++) {
-				classes[j + array1.Length + array2.Length + array3.Length] = (string) array4[j];
+			for (int j = 0; j < usedInterfaceArray.Length; j++) {
+				classes[j + classArray.Length + usedClassArray.Length + interfaceArray.Length] = (string) usedInterfaceArray[j];
 			}
 
 			Generator gen = new Generator();
