@@ -39,7 +39,7 @@ namespace BRIROVAN.DotNetJ {
 				Data.CopyTo(tmp, 0);
 
 				for (int i = 0; i < l; i++)
-					tmp[Data.Length + i] = (byte)Buffer[i];
+					tmp[Data.Length + i] = Buffer[i];
 
 				Data = tmp;
 			}

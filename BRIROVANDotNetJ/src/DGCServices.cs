@@ -197,8 +197,7 @@ namespace BRIROVAN.DotNetJ
 					DgcResponse res = ((MessageResponse)ims.SyncProcessMessage(req)).DgcResponse;		
 					if( res.IsLease)
 					{
-						short i = res.Lease.Seconds;
-						this.Seconds = i;
+						this.Seconds = res.Lease.Seconds;
 					}
 				} catch( RemotingException )
 				{

@@ -188,10 +188,9 @@ namespace BRIROVAN.DotNetJ
             }
             set
             {
-                object val = value;
                 int[] indices = {index};
 
-                SetValue(val, indices);
+                SetValue(value, indices);
             }
         }
 
@@ -205,10 +204,9 @@ namespace BRIROVAN.DotNetJ
             }
             set
             {
-                object val = value;
                 int[] indices = {index1, index2};
 
-                SetValue(val, indices);
+                SetValue(value, indices);
             }
         }
 
@@ -222,10 +220,9 @@ namespace BRIROVAN.DotNetJ
             }
             set
             {
-                object val = value;
                 int[] indices = {index1, index2, index3};
 
-                SetValue(val, indices);
+                SetValue(value, indices);
             }
         }
         #endregion

@@ -58,7 +58,7 @@ namespace BRIROVAN.DotNetJ {
 							cm.LogicalCallContext, 
 							cm);
 					  }
-						message=TranslateMessage((IMethodCallMessage)msg);
+						message=TranslateMessage(cm);
 					}
 					else
 						throw new DotNetJException("IMessage should be an IMethodCallMessage");
@@ -229,8 +229,8 @@ namespace BRIROVAN.DotNetJ {
 								ObjRef o = new JavaObjRef(baseUri+"/"+result.ResponseValue.ObjectRefid.String) { ChannelInfo = null };
 								DGCServices.SetClientLease(o, new JavaObjRef(result.ResponseValue.ObjectRefid.String), result.ResponseValue.Lease.Seconds);
 								retVal = new NestedLocalReturnMessage(o,
-									((System.Runtime.Remoting.Activation.IConstructionCallMessage)msg.InArgs[0]).LogicalCallContext,
-									(System.Runtime.Remoting.Activation.IConstructionCallMessage)msg.InArgs[0]);
+									con.LogicalCallContext,
+									con);
 							}
 							else
 							{

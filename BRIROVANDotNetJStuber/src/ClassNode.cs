@@ -200,8 +200,7 @@ private System.Collections.Hashtable _Methods = new System.Collections.Hashtable
 
 		private void CheckAbstractInterfaceMethods()
 		{
-			ClassNode[] treeInterf = TreeInterfaces;
-			foreach (ClassNode i in treeInterf) {
+			foreach (ClassNode i in TreeInterfaces) {
 				foreach (MethodInfo met in i.Methods) {
 					// Interface methods with no body in this class or an ancestor are added as
 					// abstract copies, which also makes the class abstract; Overrides is set when an

@@ -64,12 +64,10 @@ namespace BRIROVAN.DotNetJ.Stuber
 			CodeCompileUnit unit = new CodeCompileUnit();
 
 			foreach (Package p in _comp.Packages) {
-				string Transfm = NormalizeName(p.TransformedName);
-				CodeNamespace package = new CodeNamespace(Transfm);
+				CodeNamespace package = new CodeNamespace(NormalizeName(p.TransformedName));
 				unit.Namespaces.Add(package);
 				foreach (string className in p.Classes) {
-					CodeTypeDeclaration classe = CreateClass(p, className);
-					package.Types.Add(classe);
+					package.Types.Add(CreateClass(p, className));
 				}
 			}
 
@@ -272,12 +270,7 @@ namespace BRIROVAN.DotNetJ.Stuber
 
 			MethodInfo[] methods = inf.Methods;
 			foreach (MethodInfo met in methods) {
-				if (met.IsStatic) {
-					classe.Members.Add(CreateMethod(met, false, inf));
-				}
-				else {
-					classe.Members.Add(CreateMethod(met, false, inf));
-				}
+				classe.Members.Add(CreateMethod(met, false, inf));
 			}
 			return classe;
 		}
@@ -421,7 +414,7 @@ namespace BRIROVAN.DotNetJ.Stuber
 		private static Type GetDNType(string javaType)
 		{
 			if (javaType == "boolean") return typeof(bool);
-			if (javaType == "byte") return ((byte)0).GetType();
+			if (javaType == "byte") return typeof(byte);
 			if (javaType == "short") return typeof(short);
 			if (javaType == "char") return typeof(char);
 			if (javaType == "int") return typeof(int);

@@ -72,7 +72,6 @@ namespace BRIROVAN.DotNetJ.Stuber
 				refPaths.CopyTo(newRefPaths, 1);
 				newRefPaths[0] = (new FileInfo("dotnetj.dll")).FullName;
 				refPaths = newRefPaths;
-				newRefPaths = null;
 			}
 	
 			// The server expands the request into classes, interfaces and those they use; all four
@@ -81,7 +80,7 @@ namespace BRIROVAN.DotNetJ.Stuber
 			if (res.IsException) {
 				string msg = null;
 				object tmp = res.Invoke("getMessage");
-				if ((tmp) is string) {
+				if (tmp is string) {
 					msg = (string)tmp;
 				}
 				Console.WriteLine((msg != null ? "Unexpected error : " + msg : "Unexpected error"));

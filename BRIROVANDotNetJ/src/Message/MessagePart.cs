@@ -6,7 +6,7 @@ namespace BRIROVAN.DotNetJ.Message {
 		public MessagePart[] Parts {
 			get {
 			
-				MessagePart[] parts = new MessagePart[(uint)_parts.Count];
+				MessagePart[] parts = new MessagePart[_parts.Count];
 				_parts.CopyTo(parts);
 				return parts;
 			
