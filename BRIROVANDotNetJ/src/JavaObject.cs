@@ -126,7 +126,7 @@ namespace BRIROVAN.DotNetJ
 		}
 
 		/// <summary>
-		/// Parses to the mono.StreamInterface.Parameters definition
+		/// Parses to the Message.Parameters definition
 		/// </summary>
 		private static Parameters ParseParams( string[] argTypes, object[] argVals )
 		{

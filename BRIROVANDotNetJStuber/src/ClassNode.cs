@@ -15,9 +15,9 @@ namespace BRIROVAN.DotNetJ.Stuber
 		private string _NormalizedName;
 		private bool _IsAbstract = false;
 		private bool _IsInterface = false;
-private System.Collections.ArrayList _Interfaces = new System.Collections.ArrayList();
-private System.Collections.ArrayList _Constructors = new System.Collections.ArrayList();
-private System.Collections.Hashtable _Methods = new System.Collections.Hashtable();
+		private System.Collections.ArrayList _Interfaces = new System.Collections.ArrayList();
+		private System.Collections.ArrayList _Constructors = new System.Collections.ArrayList();
+		private System.Collections.Hashtable _Methods = new System.Collections.Hashtable();
 
 		internal ClassNode(Package p, string name, Component comp, string channelUrl)
 		{

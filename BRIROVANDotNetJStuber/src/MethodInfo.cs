@@ -16,7 +16,7 @@ namespace BRIROVAN.DotNetJ.Stuber
 		internal bool mIsAbstract = false;
 		private string mInfo;
 		private bool mOverrides = false;
-internal System.Collections.ArrayList mParameters = new System.Collections.ArrayList();
+		internal System.Collections.ArrayList mParameters = new System.Collections.ArrayList();
 
 		internal ParameterInfo ReturnType
 		{
